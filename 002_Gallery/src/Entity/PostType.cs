@@ -1,0 +1,12 @@
+namespace Gallery.Entity
+{
+    /// <summary>
+    /// The stored integer values must stay stable, since posts are cast from the column.
+    /// </summary>
+    public enum PostType
+    {
+        Default = 0,
+        Gallery = 1,
+        Topic = 2
+    }
+}
