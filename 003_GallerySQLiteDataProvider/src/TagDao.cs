@@ -175,7 +175,7 @@ namespace Gallery.SQLiteDataProvider
             using (SQLiteQuery xq = xs.CreateQuery())
             {
               xq.CreateParameter<int>("@PostId", postId, DbType.Int32);
-              xq.CreateParameter<int>("@PublicPostStatus", (int)PostStatuses.公开, DbType.Int32);
+              xq.CreateParameter<int>("@PublicPostStatus", (int)PostStatus.Public, DbType.Int32);
 
               // Every insert and delete runs before any recount, so the counts see the final
               // links. With no tags in either list, both scripts are empty.

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using CALVOVIA.MVC;
-using CALVOVIA.Kernel;
 using Gallery.Common;
 using Gallery.Contract;
 using CALVOVIA.Context;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Web;
 using System.Web.Compilation;
+using CALVOVIA.Model;
 using CALVOVIA.Routing;
 
 namespace CALVOVIA.MVC
@@ -301,10 +302,10 @@ namespace CALVOVIA.MVC
         {
             Type httpRequestType = typeof(HttpRequest);
 
-            // Sets the non-public QueryStringText through reflection. If the framework's
-            // HttpRequest lacks this property, the returned property info is null and the SetValue
-            // call below throws.
+            // Sets the non-public QueryStringText through reflection; Mono's HttpRequest names the
+            // same property QueryStringRaw, and setting it re-parses Request.QueryString.
             PropertyInfo queryStringTextProperty = httpRequestType.GetProperty("QueryStringText", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetProperty);
+            queryStringTextProperty = queryStringTextProperty ?? httpRequestType.GetProperty("QueryStringRaw", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetProperty);
             queryStringTextProperty.SetValue(context.Request, queryString, null);
         }
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using CALVOVIA.Common;
-using StringHelper = CALVOVIA.Common.StringHelper;
+using StringHelper = CALVOVIA.Utilities.StringHelper;
 using CALVOVIA.Model;
 
 namespace CALVOVIA.DataAccess

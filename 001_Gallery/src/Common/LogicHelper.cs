@@ -99,17 +99,17 @@ namespace Gallery.Common
     /// <returns></returns>
     public static PhotoType ConvertToPhotoType(PostType postType)
     {
-      var photoType = PhotoType.Photo;
+      var photoType = PhotoType.Article;
       switch (postType)
       {
-        case PostType.Post :
-          photoType = PhotoType.Photo;
+        case PostType.Article :
+          photoType = PhotoType.Article;
           break;
-        case PostType.Sketch:
-          photoType = PhotoType.Sketch;
+        case PostType.Gallery:
+          photoType = PhotoType.Gallery;
           break;
-        case PostType.Doodle:
-          photoType = PhotoType.Doodle;
+        case PostType.Topic:
+          photoType = PhotoType.Topic;
           break;
       }
 
@@ -123,17 +123,17 @@ namespace Gallery.Common
     /// <returns></returns>
     public static AttachBelongTypes ConvertToAttachType(PostType postType)
     {
-      var attachType = AttachBelongTypes.Post;
+      var attachType = AttachBelongTypes.Article;
       switch (postType)
       {
-        case PostType.Post:
-          attachType = AttachBelongTypes.Post;
+        case PostType.Article:
+          attachType = AttachBelongTypes.Article;
           break;
-        case PostType.Sketch:
-          attachType = AttachBelongTypes.Sketch;
+        case PostType.Gallery:
+          attachType = AttachBelongTypes.Gallery;
           break;
-        case PostType.Doodle:
-          attachType = AttachBelongTypes.Doodle;
+        case PostType.Topic:
+          attachType = AttachBelongTypes.Topic;
           break;
       }
       return attachType;

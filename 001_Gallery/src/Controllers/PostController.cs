@@ -137,7 +137,7 @@ namespace Gallery.Controllers
         {
             //准备返回结果
             PageActionResult result = new PageActionResult();
-            // Sign-in status is read outside the try. It decides whether non-Normal posts are
+            // Sign-in status is read outside the try. It decides whether non-public posts are
             // visible.
             bool isLogin = Gallery.ActionFilters.AuthorisationFilter.CheckIsLogin(System.Web.HttpContext.Current);
             //帖子ID
@@ -149,10 +149,10 @@ namespace Gallery.Controllers
             {
                 PostBo bo = BoBase<PostBo>.New;
                 Post info = bo.GetPost(postId);
-                // Anonymous readers see only Normal posts. Anything else, or a missing post,
+                // Anonymous readers see only public posts. Anything else, or a missing post,
                 // becomes an empty Post whose PostId is 0, so the action still reports Success but
                 // with no data.
-                if (info == null || (info.Status == PostStatus.Normal || isLogin) == false)
+                if (info == null || (info.Status == PostStatus.Public || isLogin) == false)
                 {
                     info = new Post();
                 }
@@ -197,7 +197,7 @@ namespace Gallery.Controllers
         }
 
         /// <summary>
-        /// Returns Normal posts of Normal type page by page for public listing. No login is
+        /// Returns public articles page by page for public listing. No login is
         /// required.
         /// </summary>
         public JsonResult GetPagePostList()
@@ -214,7 +214,7 @@ namespace Gallery.Controllers
                 // come from the query string.
                 pager.PageIndex = Helper.GetInt("page", HttpMethod.Get, 1);
                 pager.PageSize = Helper.GetInt("ps", HttpMethod.Get, 10);
-                List<Post> postList = bo.GetPostList(PostStatus.Normal, PostType.Normal, pager);
+                List<Post> postList = bo.GetPostList(PostStatus.Public, PostType.Article, pager);
 
                 pagePostList.PostList = postList;
                 // XPager is built after GetPostList, which may fill paging totals into pager.

@@ -191,7 +191,7 @@ namespace Gallery.Controllers
             //帖子ID
             int postId = Helper.Get<int>("PostId", HttpMethod.Post, 0);
             //照片类型
-            PhotoType photoType = Helper.Get<PhotoType>("PhotoType", HttpMethod.Post, PhotoType.PostPhoto);
+            PhotoType photoType = Helper.Get<PhotoType>("PhotoType", HttpMethod.Post, PhotoType.Article);
 
             #endregion
 
@@ -275,7 +275,7 @@ namespace Gallery.Controllers
             //帖子ID
             int postId = Helper.Get<int>("PostId", HttpMethod.Post, 0);
             //附件归属类型
-            AttachBelongTypes attachType = Helper.Get<AttachBelongTypes>("AttachType", HttpMethod.Post, AttachBelongTypes.PostAttach);
+            AttachBelongTypes attachType = Helper.Get<AttachBelongTypes>("AttachType", HttpMethod.Post, AttachBelongTypes.Article);
 
             #endregion
 

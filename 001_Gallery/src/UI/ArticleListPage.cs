@@ -37,7 +37,7 @@ namespace Gallery.UI {
             pager.PageIndex = PageIndex;
             pager.PageSize = PageSize;
             // RecordCount must be filled by this call, because it is read with .Value below.
-            PostList = _postBo.GetPostList(PostStatus.Published, PostType.Article, pager);
+            PostList = _postBo.GetPostList(PostStatus.Public, PostType.Article, pager);
 
             PostPager = new XPager(pager);
             PostPager.UrlFormat = MakePagerArticleListUrlFormat();

@@ -39,7 +39,7 @@ namespace Gallery.UI {
             PagerInfo pager = new PagerInfo();
             pager.PageIndex = PageIndex;
             pager.PageSize = PageSize;
-            PostList = _postBo.GetPostList(PostStatus.Published, PostType.Gallery, pager);
+            PostList = _postBo.GetPostList(PostStatus.Public, PostType.Gallery, pager);
 
             List<int> gallerPostIds = new List<int>();
             // The query already limits results to galleries, so this filter keeps every post and

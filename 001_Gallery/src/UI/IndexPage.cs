@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI.HtmlControls;
 
 using CALVOVIA.Common;
-using CALVOVIA.Kernel;
 using CALVOVIA.Model;
 using CALVOVIA.Utilities;
 
@@ -45,7 +44,7 @@ namespace Gallery.UI {
             PagerInfo pager = new PagerInfo();
             pager.PageIndex = PageIndex;
             pager.PageSize = PageSize;
-            PostList = _postBo.GetPostList(PostStatus.Published, pager);
+            PostList = _postBo.GetPostList(PostStatus.Public, pager);
 
             List<int> gallerPostIds = new List<int>();
             PostList.ForEach(post => {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 
 using CALVOVIA.Common;
-using CALVOVIA.Kernel;
 using CALVOVIA.Model;
 using CALVOVIA.MVC;
 using CALVOVIA.Utilities;
@@ -382,11 +381,11 @@ namespace Gallery.UI {
             if (AllNavMenuDic.ContainsKey(NavMenuPosition.Main)) {
                 MainNavMenuList = AllNavMenuDic[NavMenuPosition.Main];
             }
-            if (AllNavMenuDic.ContainsKey(NavMenuPosition.ToolOnTop)) {
-                TopToolNavMenuList = AllNavMenuDic[NavMenuPosition.ToolOnTop];
+            if (AllNavMenuDic.ContainsKey(NavMenuPosition.TopTool)) {
+                TopToolNavMenuList = AllNavMenuDic[NavMenuPosition.TopTool];
             }
-            if (AllNavMenuDic.ContainsKey(NavMenuPosition.ToolOnBottom)) {
-                FootToolNavMenuList = AllNavMenuDic[NavMenuPosition.ToolOnBottom];
+            if (AllNavMenuDic.ContainsKey(NavMenuPosition.FootTool)) {
+                FootToolNavMenuList = AllNavMenuDic[NavMenuPosition.FootTool];
             }
 
             AllArchives = PostCM.AllArchives;

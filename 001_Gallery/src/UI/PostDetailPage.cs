@@ -49,7 +49,7 @@ namespace Gallery.UI {
             // Unpublished posts are hidden from anonymous visitors by swapping in a blank Post
             // whose PostId is 0.
             if (ThePost == null
-                || ThePost.Status != PostStatus.Published
+                || ThePost.Status != PostStatus.Public
                     && !IsLogin) {
                 ThePost = new Post();
             }

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI.HtmlControls;
 
 using CALVOVIA.Common;
-using CALVOVIA.Kernel;
 using CALVOVIA.Model;
 
 using Gallery.BLL;

@@ -45,7 +45,7 @@ namespace Gallery.UI {
             PagerInfo pager = new PagerInfo();
             pager.PageIndex = PageIndex;
             pager.PageSize = PageSize;
-            PostList = _postBo.GetPostList(PostStatus.Published, TagName, pager);
+            PostList = _postBo.GetPostList(PostStatus.Public, TagName, pager);
 
             List<int> gallerPostIds = new List<int>();
             PostList.ForEach(post => {

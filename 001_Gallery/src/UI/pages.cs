@@ -1,5 +1,4 @@
 using Gallery.BLL;
-using Gallery.DAL;
 using Gallery.Entity;
 using Gallery.Model;
 using System;
@@ -63,7 +62,7 @@ namespace Gallery.UI
             pager.PageIndex = PageIndex;
             pager.PageSize = PageSize;
             // 加载文章列表
-            PostList = _postBo.SearchPostList(PostStatus.Normal, Keywords, pager);
+            PostList = _postBo.SearchPostList(PostStatus.Public, Keywords, pager);
             // 获取图集Id
             var gallerPostIds = new List<int>();
             PostList.ForEach(post =>
@@ -287,7 +286,7 @@ namespace Gallery.UI
             pager.PageIndex = PageIndex;
             pager.PageSize = PageSize;
             // 加载文章列表
-            PostList = _postBo.GetArchivePostList(PostStatus.Normal, ArchiveYear, ArchiveMonth, pager);
+            PostList = _postBo.GetArchivePostList(PostStatus.Public, ArchiveYear, ArchiveMonth, pager);
           
 
             // 获取图集Id

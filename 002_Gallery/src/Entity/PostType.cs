@@ -5,7 +5,7 @@ namespace Gallery.Entity
     /// </summary>
     public enum PostType
     {
-        Default = 0,
+        Article = 0,
         Gallery = 1,
         Topic = 2
     }
