@@ -428,7 +428,7 @@ SELECT LAST_INSERT_ROWID();
                                 refreshSql += string.Format("UPDATE [Tag] SET [PostCount] = (SELECT COUNT(*) FROM [PostTag] AS PT INNER JOIN [Post] AS P ON PT.[PostId] = P.[PostId] WHERE PT.[TagId] = {0} AND P.[Status] = @PublicPostStatus) WHERE [TagId] = {0};", tagId);   
                             }
 
-                            // When the post has no tags this runs an empty command string.
+                            // When the post has no tags the command string is empty and nothing runs.
                             dbQuery.ExecuteNonQuery(refreshSql);
                             dbSession.CommitTransaction();
                         }

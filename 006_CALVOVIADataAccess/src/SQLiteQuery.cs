@@ -431,6 +431,10 @@ namespace CALVOVIA.DataAccess
 
         public int ExecuteNonQuery(string commandText)
         {
+            // An empty script (such as a tag refresh for a post without tags) has nothing to run,
+            // and the provider fails on an empty command.
+            if (string.IsNullOrWhiteSpace(commandText))
+                return 0;
             int result;
             SQLiteCommand command = this.CreateCommand(commandText);
             result = command.ExecuteNonQuery();

@@ -21,6 +21,12 @@ namespace Gallery.Tests
             {
                 query.ExecuteNonQuery(File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql")));
             }
+
+            // Configuration is read (and the caches loaded) before any test sets HttpContext.Current:
+            // with a context set, Mono's configuration system expects a hosted application.
+            Gallery.CL.SettingCM.ReloadManager();
+            CALVOVIA.Utilities.XmlHelper.SerializeClass(new Gallery.Entity.PluginSetting());
+            Assert.NotNull(Gallery.Common.Vars.AUTH_ADMIN_COOKIE_KEY);
         }
 
         public static string Path { get; private set; }

@@ -63,11 +63,7 @@ namespace Gallery.BLL
         removeTagIds = _tagDao.GetTagList(oldPost.TagNameList).Select(tag => tag.TagId).Except(tagIds).ToList();
       _tagDao.SavePostTags(postId, tagIds, removeTagIds);
       TagCM.ReloadAllTagList();
-
-      if (oldPost != null && IsArchived(oldPost))
-        PostCM.UpdateArchivePostCount(oldPost.PublicTime, -1);
-      if (IsArchived(post))
-        PostCM.UpdateArchivePostCount(post.PublicTime, 1);
+      PostCM.ReloadAllArchives();
 
       return postId;
     }
@@ -87,8 +83,7 @@ namespace Gallery.BLL
       {
         photoList.ForEach(PhotoBo.DeletePhotoFiles);
         TagCM.ReloadAllTagList();
-        if (IsArchived(post))
-          PostCM.UpdateArchivePostCount(post.PublicTime, -1);
+        PostCM.ReloadAllArchives();
       }
 
       return isSuccess;
@@ -140,16 +135,6 @@ namespace Gallery.BLL
     public List<Post> GetArchivePostList(PostStatus status, int year, int month, PagerInfo pagerInfo)
     {
       return _postDao.GetArchivePostList(status, year, month, pagerInfo);
-    }
-    #endregion
-
-    #region Private method
-    /// <summary>
-    /// 是否计入存档：公开的文章和图集
-    /// </summary>
-    private static bool IsArchived(Post post)
-    {
-      return post.Status == PostStatus.Public && post.Type != PostType.Topic;
     }
     #endregion
   }
