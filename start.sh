@@ -42,7 +42,7 @@ FASTCGI_PID=$!
 nginx -c "$RUN/nginx.conf"
 while [ ! -s "$RUN/nginx.pid" ]; do sleep 0.1; done
 NGINX_PID="$(cat "$RUN/nginx.pid")"
-trap 'kill "$NGINX_PID" "$FASTCGI_PID" 2>/dev/null; wait "$FASTCGI_PID" 2>/dev/null; rm -rf "$RUN"' EXIT
+trap 'set +e; kill "$NGINX_PID" "$FASTCGI_PID" 2>/dev/null; wait "$FASTCGI_PID" 2>/dev/null; rm -rf "$RUN"' EXIT
 trap 'exit 0' INT TERM
 echo "Gallery is running at http://127.0.0.1:$PORT/ (Ctrl-C stops it)"
 wait "$FASTCGI_PID"
