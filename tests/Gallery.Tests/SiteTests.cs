@@ -226,6 +226,7 @@ namespace Gallery.Tests
             var missing = visitor.GetAsync("no/such/page.aspx").Result;
             Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
             Assert.Contains("This page can not be found", missing.Content.ReadAsStringAsync().Result);
+            Assert.Equal(HttpStatusCode.OK, visitor.GetAsync("Content/images/error_bg.png").Result.StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, visitor.GetAsync("NoSuchView.aspx").Result.StatusCode);
 
             var failed = visitor.GetAsync("Archive/2024-13.aspx").Result;
