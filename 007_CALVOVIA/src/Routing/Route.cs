@@ -11,14 +11,17 @@ namespace CALVOVIA.Routing
     {
         private Regex _regex;
         private List<string> _parameterNames = new List<string>();
+        private RouteValueDictionary _defaults;
+        private RouteValueDictionary _constraints;
+        private RouteValueDictionary _dataTokens;
+        private IRouteHandler _routeHandler;
 
         public Route(string url, RouteValueDictionary defaults, RouteValueDictionary constraints, RouteValueDictionary dataTokens, IRouteHandler routeHandler)
         {
-            Url = url;
-            Defaults = defaults ?? new RouteValueDictionary();
-            Constraints = constraints ?? new RouteValueDictionary();
-            DataTokens = dataTokens ?? new RouteValueDictionary();
-            RouteHandler = routeHandler;
+            _defaults = defaults ?? new RouteValueDictionary();
+            _constraints = constraints ?? new RouteValueDictionary();
+            _dataTokens = dataTokens ?? new RouteValueDictionary();
+            _routeHandler = routeHandler;
 
             // 参数不跨越 "/"，且尽量少取，使 "{action}-{PostId}" 中的 action 止于第一个 "-"；
             // 有约束的参数直接以约束匹配，使 "Tag/{TagName}-p{page}" 能把 "a-pic-p2" 分成 "a-pic" 和 "2"
@@ -30,23 +33,13 @@ namespace CALVOVIA.Routing
                 string name = match.Groups[1].Value;
                 _parameterNames.Add(name);
                 object constraint;
-                Constraints.TryGetValue(name, out constraint);
+                _constraints.TryGetValue(name, out constraint);
                 pattern.Append("(?<" + name + ">" + (constraint == null ? "[^/]+?" : "(?:" + constraint + ")") + ")");
                 position = match.Index + match.Length;
             }
             pattern.Append(Regex.Escape(url.Substring(position))).Append("$");
             _regex = new Regex(pattern.ToString(), RegexOptions.IgnoreCase);
         }
-
-        public string Url { get; private set; }
-
-        public RouteValueDictionary Defaults { get; private set; }
-
-        public RouteValueDictionary Constraints { get; private set; }
-
-        public RouteValueDictionary DataTokens { get; private set; }
-
-        public IRouteHandler RouteHandler { get; private set; }
 
         /// <summary>
         /// 匹配相对于应用根的路径（如 "Tag/abc-p2.aspx"），不匹配或约束不满足时返回 null
@@ -59,8 +52,8 @@ namespace CALVOVIA.Routing
                 return null;
             }
 
-            RouteData routeData = new RouteData(RouteHandler);
-            foreach (KeyValuePair<string, object> pair in Defaults)
+            RouteData routeData = new RouteData(_routeHandler);
+            foreach (KeyValuePair<string, object> pair in _defaults)
             {
                 routeData.Values[pair.Key] = pair.Value;
             }
@@ -68,7 +61,7 @@ namespace CALVOVIA.Routing
             {
                 routeData.Values[name] = match.Groups[name].Value;
             }
-            foreach (KeyValuePair<string, object> pair in Constraints)
+            foreach (KeyValuePair<string, object> pair in _constraints)
             {
                 object value;
                 routeData.Values.TryGetValue(pair.Key, out value);
@@ -77,7 +70,7 @@ namespace CALVOVIA.Routing
                     return null;
                 }
             }
-            foreach (KeyValuePair<string, object> pair in DataTokens)
+            foreach (KeyValuePair<string, object> pair in _dataTokens)
             {
                 routeData.DataTokens[pair.Key] = pair.Value;
             }
