@@ -99,6 +99,11 @@ namespace Gallery.Tests
             Assert.DoesNotContain("Hidden topic", Get(visitor, "Page-" + draft + ".aspx"));
             Assert.Contains("Hidden topic", Get(_site.Owner, "Page-" + draft + ".aspx"));
             Assert.True(Post(visitor, "Post/GetPostPageContent.aspx?PostId=" + draft)["Data"].Type == Newtonsoft.Json.Linq.JTokenType.Null);
+
+            Post(_site.Owner, "UserCenter/SaveSettingAction.aspx", "Type", "1", "PostCommentPluginCode", "<i>comments here</i>");
+            var closed = _site.SavePost("PostId", "0", "Type", "Article", "Title", "Closed", "Status", "Public", "EnableComment", "false");
+            Assert.DoesNotContain("<i>comments here</i>", Get(visitor, "Article-" + closed + ".aspx"));
+            Assert.Contains("<i>comments here</i>", Get(visitor, "Article-" + id + ".aspx"));
         }
 
         [Fact]
@@ -111,7 +116,7 @@ namespace Gallery.Tests
             Assert.DoesNotContain("Kiwi fruit", Get(visitor, "Tag/kiwi-p2.aspx"));
             Assert.Contains(">kiwi</a> (1)", Get(visitor, "TagCloud.aspx"));
             Assert.Contains("Kiwi fruit", Get(visitor, "Archive/2085-4.aspx"));
-            Assert.Contains("2085-04-07</a> (1)", Get(visitor, "ArchiveList.aspx"));
+            Assert.Contains(">2085-4</a> (1)", Get(visitor, "ArchiveList.aspx"));
             Assert.Contains("href=\"/Archive/2085-4.aspx\"", Get(visitor, ""));
             Assert.Contains("Kiwi fruit", Get(visitor, "Search.aspx?kw=green"));
             Assert.Contains("Kiwi fruit", Get(visitor, "Folder/fruit.aspx"));
@@ -140,10 +145,18 @@ namespace Gallery.Tests
 
             Post(_site.Owner, "UserCenter/SaveSettingAction.aspx", "Type", "0", "SpaceName", "Blue Space", "MetaTitle", "Blue");
             Assert.Contains("Blue Space", Get(_site.NewClient(), "TagCloud.aspx"));
-            Post(_site.Owner, "UserCenter/SaveSettingAction.aspx", "Type", "1", "CounterCode", "<b>count</b>");
+            Post(_site.Owner, "UserCenter/SaveSettingAction.aspx", "Type", "1", "CounterCode", "<b>count</b>", "PostListPluginCode", "<b>list</b>", "PostDetailPluginCode", "<b>detail</b>");
             Assert.Contains("&lt;b&gt;count&lt;/b&gt;", Get(_site.Owner, "UserCenter/PluginSetting.aspx"));
             Post(_site.Owner, "UserCenter/SaveSettingAction.aspx", "Type", "2", "Title", "About us");
             Assert.Contains("value=\"About us\"", Get(_site.Owner, "UserCenter/SpaceSetting.aspx"));
+
+            var home = Get(_site.NewClient(), "");
+            Assert.Contains("<b>count</b>", home);
+            Assert.Contains("<b>list</b>", home);
+            Assert.Contains("About us", home);
+            var post = Get(_site.NewClient(), "Article-" + SaveArticle("Counted", "2050-01-01 10:00:00") + ".aspx");
+            Assert.Contains("<b>count</b>", post);
+            Assert.Contains("<b>detail</b>", post);
         }
 
         [Fact]
@@ -153,10 +166,11 @@ namespace Gallery.Tests
             Assert.Equal("名称不能为空", (string)Post(_site.Owner, save, "MenuId", "0", "Name", "", "Link", "/")["Message"]);
             Assert.Equal("链接不能为空", (string)Post(_site.Owner, save, "MenuId", "0", "Name", "Menu", "Link", "")["Message"]);
 
+            Post(_site.Owner, "UserCenter/SaveSettingAction.aspx", "Type", "0", "SpaceName", "Menus", "CustomizeNavigation", "true");
             var id = (string)Post(_site.Owner, save, "MenuId", "0", "Name", "Photo menu", "Link", "/GalleryList.aspx", "Position", "Main")["Data"]["MenuId"];
             Assert.Contains(">Photo menu</a>", Get(_site.NewClient(), ""));
-            Post(_site.Owner, save, "MenuId", id, "Name", "Picture menu", "Link", "/GalleryList.aspx", "Position", "Main");
-            Assert.Contains(">Picture menu</a>", Get(_site.NewClient(), ""));
+            Post(_site.Owner, save, "MenuId", id, "Name", "Picture menu", "Link", "/GalleryList.aspx", "Position", "FootTool");
+            Assert.Contains(">Picture menu</a>", Get(_site.NewClient(), "TagCloud.aspx"));
             Assert.Contains("value=\"Picture menu\"", Get(_site.Owner, "UserCenter/NavigationManager.aspx"));
 
             Post(_site.Owner, "UserCenter/DeleteNavMenuAction.aspx", "MenuId", id);

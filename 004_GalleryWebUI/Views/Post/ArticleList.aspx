@@ -1,8 +1,4 @@
 <%@ Page Language="C#" Inherits="Gallery.UI.ArticleListPage" %>
-<!DOCTYPE html>
-<html>
-<head><meta charset="utf-8" /><title><%: PageTitle %></title></head>
-<body>
 <!-- #include file="../Shared/Header.ascx" -->
 <h2><%: PageTitle %></h2>
 <% foreach (Post post in PostList) { %>
@@ -13,5 +9,5 @@
 </div>
 <% } %>
 <%= PostPager %>
-</body>
-</html>
+<%= PluginSetting.PostListPluginCode %>
+<!-- #include file="../Shared/Footer.ascx" -->

@@ -9,6 +9,9 @@
     <a href="<%= photo.WebPath %>"><img src="<%= photo.GetWebThumbPath(200, 200) %>" alt="<%: photo.FileName %>" /></a>
     <% } %>
 </div>
+<%= PluginSetting.PostDetailPluginCode %>
+<%= PluginSetting.PostToolPluginCode %>
+<% if (ThePost.EnableComment) { %><%= PluginSetting.PostCommentPluginCode %><% } %>
 <% } else { %>
 <p>The post does not exist.</p>
 <% } %>

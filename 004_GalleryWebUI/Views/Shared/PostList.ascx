@@ -10,3 +10,4 @@
 </div>
 <% } %>
 <%= PostPager %>
+<%= PluginSetting.PostListPluginCode %>

@@ -16,10 +16,12 @@
     <p>Status <select name="Status">
         <% foreach (PostStatus status in Enum.GetValues(typeof(PostStatus))) { %><option value="<%= status %>"<%= status == ThePost.Status ? " selected" : "" %>><%= status %></option><% } %>
     </select></p>
+    <p>Recommend <select name="Recommend"><option value="false">No</option><option value="true"<%= ThePost.Recommend ? " selected" : "" %>>Yes</option></select></p>
+    <p>Comments <select name="EnableComment"><option value="false">No</option><option value="true"<%= ThePost.EnableComment ? " selected" : "" %>>Yes</option></select></p>
     <p><button type="submit">Save</button></p>
 </form>
 <% if (PostId > 0) { %>
-<form method="post" action="<%= MakeQueryDeletePostUrl() %>"><input type="hidden" name="PostId" value="<%= PostId %>" /><button type="submit">Delete</button></form>
+<form method="post" action="<%= MakeQueryDeletePostUrl() %>" data-next="<%= EditorType == PostType.Gallery ? MakeGalleryManagerUrl() : EditorType == PostType.Topic ? MakeTopicManagerUrl() : MakeArticleManagerUrl() %>"><input type="hidden" name="PostId" value="<%= PostId %>" /><button type="submit">Delete</button></form>
 <% } %>
 <h2>Photos</h2>
 <% foreach (Photo photo in PhotoList) { %>
