@@ -29,7 +29,8 @@ namespace Gallery.CL
       var navigationDao = DaoFactory.NavigationDao;
       var allNavMenuList = navigationDao.GetAllNavMenuList();
 
-      AllNavMenuDic = new Dictionary<NavMenuPosition, List<NavMenu>>();
+      //先建好新的字典再替换，读取者不会看到未填完的字典
+      var allNavMenuDic = new Dictionary<NavMenuPosition, List<NavMenu>>();
 
       foreach (var navMenu in allNavMenuList)
       {
@@ -43,15 +44,17 @@ namespace Gallery.CL
               navMenu.ChildMenuList.Add(childNavMenu);
           }
 
-          if (AllNavMenuDic.ContainsKey(navMenu.Position))
-            AllNavMenuDic[navMenu.Position].Add(navMenu);
+          if (allNavMenuDic.ContainsKey(navMenu.Position))
+            allNavMenuDic[navMenu.Position].Add(navMenu);
           else
           {
             var tmpNewList = new List<NavMenu> {navMenu};
-            AllNavMenuDic.Add(navMenu.Position, tmpNewList);
+            allNavMenuDic.Add(navMenu.Position, tmpNewList);
           }
         }
       }
+
+      AllNavMenuDic = allNavMenuDic;
     }
   }
 }

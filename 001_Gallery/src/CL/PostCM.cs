@@ -41,15 +41,17 @@ namespace Gallery.CL
 
     private static void ReloadYearMonthArchives()
     {
-      YearMonthArchives = new Dictionary<string, int>();
+      //先建好新的字典再替换，读取者不会看到未填完的字典
+      var yearMonthArchives = new Dictionary<string, int>();
       AllArchives.ForEach(item =>
       {
         string key = item.Year + "-" + item.Month;
-        if (YearMonthArchives.ContainsKey(key))
-          YearMonthArchives[key] += item.PostCount;
+        if (yearMonthArchives.ContainsKey(key))
+          yearMonthArchives[key] += item.PostCount;
         else
-          YearMonthArchives.Add(key, item.PostCount);
+          yearMonthArchives.Add(key, item.PostCount);
       });
+      YearMonthArchives = yearMonthArchives;
     }
 
     /// <summary>

@@ -26,7 +26,10 @@ namespace Gallery.Common
           Directory.CreateDirectory(fileDirectory);
 
         var data = new byte[stream.Length];
-        stream.Read(data, 0, Convert.ToInt32(stream.Length));
+        stream.Position = 0;
+        int offset = 0, count;
+        while (offset < data.Length && (count = stream.Read(data, offset, data.Length - offset)) > 0)
+          offset += count;
 
         using (var fileStream = new FileStream(savePath, FileMode.Create))
           fileStream.Write(data, 0, data.Length);

@@ -16,11 +16,11 @@ namespace Gallery.Common
 
       DES_CRYPTO_KEY = ConfigurationManager.AppSettings["DESCryptoKey"];
       if (string.IsNullOrEmpty(DES_CRYPTO_KEY))
-        DES_CRYPTO_KEY = "CHANGEME";
+        DES_CRYPTO_KEY = CreateRandomCryptoText();
 
       DES_CRYPTO_IV = ConfigurationManager.AppSettings["DESCryptoIV"];
       if (string.IsNullOrEmpty(DES_CRYPTO_IV))
-        DES_CRYPTO_IV = "CHANGEIV";
+        DES_CRYPTO_IV = CreateRandomCryptoText();
 
       URL_SUFFIX = ConfigurationManager.AppSettings["UrlSuffix"];
       if (URL_SUFFIX == null)
@@ -63,6 +63,17 @@ namespace Gallery.Common
     /// DES 加密和解密向量
     /// </summary>
     public static string DES_CRYPTO_IV { get; private set; }
+
+    /// <summary>
+    /// 未配置密钥或向量时，每次启动随机生成 8 个 ASCII 字符
+    /// </summary>
+    private static string CreateRandomCryptoText()
+    {
+      var data = new byte[6];
+      using (var rng = new RNGCryptoServiceProvider())
+        rng.GetBytes(data);
+      return System.Convert.ToBase64String(data);
+    }
 
     #endregion
 

@@ -162,6 +162,8 @@ namespace Gallery.Controllers
                     //判断是否有分页
                     if (info.PageBreakList != null && info.PageBreakList.Count > 0)
                     {
+                        // A pb outside the post's pages is served as its first or last page.
+                        page = Math.Max(1, Math.Min(page, info.PageBreakList.Count));
                         //分页内容
                         PageBreak pageBreak = info.PageBreakList[page - 1];
                         //生成HTML版本
