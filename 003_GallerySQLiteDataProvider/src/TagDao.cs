@@ -183,13 +183,14 @@ namespace Gallery.SQLiteDataProvider
               result += xq.ExecuteNonQuery(updateSQL);
 
               // Commits only after both scripts succeed. On any error the links and counts roll
-              // back together, and the result already summed is still returned.
+              // back together, and 0 is returned.
               xs.CommitTransaction();
             }
           }
           catch (Exception exc)
           {
             xs.RollbackTransaction();
+            result = 0;
             LogHelper.WriteLog(exc, string.Format("SQL:{0}", insertSQL));
           }
         }
