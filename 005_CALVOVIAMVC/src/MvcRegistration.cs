@@ -117,7 +117,7 @@ namespace CALVOVIA.MVC
                             if (lastDotSection.EndsWithIgnoreCase("Controller"))
                             {
                                 // 获取 Controller 的名称
-                                controllerName = lastDotSection.Substring(0, lastDotSection.LastIndexOf("Controller"));
+                                controllerName = lastDotSection.Substring(0, lastDotSection.LastIndexOf("Controller", StringComparison.OrdinalIgnoreCase));
                             }
                             else
                             {

@@ -81,7 +81,7 @@ namespace CALVOVIA.MVC
 
             foreach (KeyValuePair<string, object> pair in values)
             {
-                tempQueryString += pair.Key + "=" + pair.Value.ToString() + "&";
+                tempQueryString += pair.Key + "=" + HttpUtility.UrlEncode(pair.Value.ToString()) + "&";
             }
 
             if (string.IsNullOrEmpty(queryString))
@@ -171,6 +171,8 @@ namespace CALVOVIA.MVC
                                                     mvcViewData.ViewResult = actionResult;
                                                     // This throws if the action returned null.
                                                     mvcViewData.Model = actionResult.Model;
+                                                    // The path follows the result returned, not the declared type.
+                                                    actionMethodReturnType = actionResult.GetType();
 
                                                     MvcViewData.Set(mvcViewData);
 

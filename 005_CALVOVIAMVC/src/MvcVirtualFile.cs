@@ -46,7 +46,7 @@ namespace CALVOVIA.MVC
                 case MvcVirtuaPathType.Skin:
                     string rootDir = "/" + MvcVars.SKIN_VIRTUAL_PATH_DIRECTORY + "/";
 
-                    int startIndex = _virtualPath.IndexOf(rootDir);
+                    int startIndex = _virtualPath.IndexOf(rootDir, StringComparison.OrdinalIgnoreCase);
 
                     if (startIndex >= 0)
                     {

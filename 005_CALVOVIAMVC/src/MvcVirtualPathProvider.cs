@@ -73,7 +73,7 @@ namespace CALVOVIA.MVC
                 {
                     string rootDir = "/" + MvcVars.SKIN_VIRTUAL_PATH_DIRECTORY + "/";
 
-                    int startIndex = virtualPath.IndexOf(rootDir);
+                    int startIndex = virtualPath.IndexOf(rootDir, StringComparison.OrdinalIgnoreCase);
 
                     if (startIndex >= 0)
                     {

@@ -17,7 +17,7 @@ namespace CALVOVIA.MVC.SkinEngine
             string newTemplate = template;
 
             // 分析 '$' 变量
-            Regex regex = new Regex(@"\$(?<Var>[a-zA-Z_][a-zA-Z0-9_.\[\]]+)", RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace);
+            Regex regex = new Regex(@"\$(?<Var>[a-zA-Z_][a-zA-Z0-9_.\[\]]*)", RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace);
             newTemplate = regex.Replace(newTemplate, "<%=${Var} %>");
             return newTemplate;
         }
